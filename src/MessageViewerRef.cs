@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class MessageViewerRef : MonoBehaviour {
+
+	public MessageViewer mv;
+	
+}
