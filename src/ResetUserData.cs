@@ -33,7 +33,7 @@ public class ResetUserData : MonoBehaviour
             {
                 dialogActive = false;
             }
-            if (result == DialogBox.Result.YES)
+            if (result == DialogBox.Result.YES_SELECTED)
             {
                 resetGame();
             }

@@ -1,0 +1,14 @@
+/// <summary>
+/// Two values kept together.
+/// </summary>
+public class Pair<A, B>
+{
+    public A First;
+    public B Second;
+
+    public Pair(A first, B second)
+    {
+        First = first;
+        Second = second;
+    }
+}
