@@ -183,7 +183,7 @@ public static class Scenes
         MessageViewer mv = Messages();
         GameObject loading = Off(Obj("LoadingScreen"));
         loading.AddComponent<LoadingScreen>().text = Label(loading, "");
-        GameObject runner = Runner(0, 0);
+        GameObject runner = Runner(1, 0); // not at the origin, as in the levels
         GameObject mainMenu = Obj("MainMenu");
         LevelChooserHandler chooser = Obj("LevelChooser").AddComponent<LevelChooserHandler>();
         DailyChallenegeHandler challenge = Obj("DailyChallenge").AddComponent<DailyChallenegeHandler>();
@@ -412,15 +412,16 @@ public static class Scenes
     // ---------------------------------------------------------------- level
 
     /// <summary>
-    /// One layout for every level: start at x 0, checkpoints at 0 and 10, a death zone at 20 (jump over
-    /// it), a camera zone at 25 and the goal at 30.
+    /// One layout for every level: start at x 1, checkpoints at 1 and 10, a death zone at 20 (jump over
+    /// it), a camera zone at 25 and the goal at 30. Nothing starts at the origin: the racers' sync
+    /// takes an all-zero position for "no update yet".
     /// </summary>
     static void BuildLevel()
     {
         MainCamera(15, 0, 10);
         SceneChanger changer = Obj("SceneChanger").AddComponent<SceneChanger>();
         MessageViewer mv = Messages();
-        GameObject runner = Runner(0, 0);
+        GameObject runner = Runner(1, 0);
         GameObject touch = Obj("TouchControls");
         foreach (string n in new[] { "Left", "Right", "Jump" }) Obj(n, touch).AddComponent<ButtonHandler>();
 
@@ -437,7 +438,7 @@ public static class Scenes
         checkpoints.deathInfoPrefab = new[] { FxPrefab("DeathInfo", "Ouch!"), FxPrefab("DeathInfo", "Oops!") };
         for (int i = 0; i < 2; i++)
         {
-            GameObject go = Obj("Checkpoint" + i, checkpoints.gameObject, 10 * i, 0);
+            GameObject go = Obj("Checkpoint" + i, checkpoints.gameObject, i == 0 ? 1 : 10, 0);
             Checkpoint cp = go.AddComponent<Checkpoint>();
             Box(go, 1, 20);
             Fx("CheckpointEffect", go, "Checkpoint!");

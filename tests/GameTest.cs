@@ -37,6 +37,19 @@ public abstract class GameTest : IDisposable
 
     protected static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
 
+    /// <summary>Online, then a tap on a level of the chooser: the game joins or creates its room.</summary>
+    protected static void QueueOnline(string level = "Pack1Level1")
+    {
+        Do("press Online Online.OnClick", "wait 0.2", "press PopupClose Button.onClick", "press " + level + " LevelHandler.startLevel", "wait 0.2");
+    }
+
+    /// <summary>Runs right, jumps over the death zone and reaches the goal of a level's layout.</summary>
+    protected static void RunToGoal()
+    {
+        Do("press Right ButtonHandler.SetAxisPositiveState Horizontal", "wait 1.5", "press Jump ButtonHandler.SetDownState Jump",
+            "wait 0.3", "press Jump ButtonHandler.SetUpState Jump", "wait 1.5", "press Right ButtonHandler.SetAxisNeutralState Horizontal");
+    }
+
     static void RestoreStatics()
     {
         IEnumerable<FieldInfo> fields = new[] { typeof(LevelManager), typeof(EngineHost), typeof(Play) }
