@@ -24,12 +24,12 @@ public class LevelManager
 		}
 
 		/// <summary>
-		/// Throws the current packs and levels away and builds them again from scratch.
+		/// Throws the current packs and levels away and builds them again from scratch, in the same
+		/// instance, so scripts that keep it see the new state.
 		/// </summary>
 		public static void reload ()
 		{
-				instance = null;
-				new LevelManager ();
+				getInstance ().load ();
 		}
 
 		private LevelManager ()
@@ -37,7 +37,11 @@ public class LevelManager
 				// Set first: the unlock update below (and the store set-up it may start) asks
 				// getInstance() again while this constructor still runs.
 				instance = this;
+				load ();
+		}
 
+		private void load ()
+		{
 				levelPacks = new LevelPack[] {
 						new LevelPack ("Tutorial", "level_pack_tutorial"),
 						new LevelPack ("City", "level_pack_city"),

@@ -43,6 +43,25 @@ public abstract class GameTest : IDisposable
         Do("press Online Online.OnClick", "wait 0.2", "press PopupClose Button.onClick", "press " + level + " LevelHandler.startLevel", "wait 0.2");
     }
 
+    /// <summary>Saves a best time for the levels and starts the menu again, as after races in an earlier run.</summary>
+    protected static void BestTimes(float time, params string[] scenes)
+    {
+        foreach (string scene in scenes) PlayerPrefs.SetFloat("li_" + scene, time);
+        Application.LoadLevel("Menu");
+        EngineHost.Frame();
+        LevelManager.reload();
+        EngineHost.Frame();
+    }
+
+    /// <summary>Closes the pop-ups one at a time and returns their messages.</summary>
+    protected static List<string> ClosePopups()
+    {
+        List<string> shown = new List<string>();
+        UnityEngine.UI.Text message = Find<GameEventViewer>().message;
+        for (Do("wait 0.1"); message.text != "" && shown.Count < 30; Do("press PopupClose Button.onClick", "wait 0.1")) shown.Add(message.text);
+        return shown;
+    }
+
     /// <summary>Runs right, jumps over the death zone and reaches the goal of a level's layout.</summary>
     protected static void RunToGoal()
     {
