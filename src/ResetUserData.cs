@@ -47,6 +47,7 @@ public class ResetUserData : MonoBehaviour
     private void resetGame()
     {
         // int.MaxValue is passed as the amount so the whole balance is taken whatever it holds.
+        Soomla.Store.StoreInventory.TakeItem("_1_online_game_tickets", int.MaxValue);
         Soomla.Store.StoreInventory.TakeItem("_20_online_game_tickets", int.MaxValue);
         Soomla.Store.StoreInventory.TakeItem("_50_online_game_tickets", int.MaxValue);
         Soomla.Store.StoreInventory.TakeItem("_150_online_game_tickets", int.MaxValue);
