@@ -87,15 +87,6 @@ namespace UnityEngine
         public static GameObject Find(string name) { return EngineHost.ActiveObjects().FirstOrDefault(g => g.name == name); }
         public static GameObject FindWithTag(string tag) { return EngineHost.ActiveObjects().FirstOrDefault(g => g.tag == tag); }
         public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
-
-        public void SendMessage(string methodName, object value = null)
-        {
-            foreach (MonoBehaviour mb in components.OfType<MonoBehaviour>().ToList()) EngineHost.Call(mb, methodName, value == null ? new object[0] : new[] { value });
-        }
-        public void BroadcastMessage(string methodName, object value = null)
-        {
-            foreach (GameObject g in EngineHost.Tree(this, false).ToList()) g.SendMessage(methodName, value);
-        }
     }
 
     public class Component : Object
@@ -111,8 +102,6 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool includeInactive = false) { return gameObject.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return gameObject.GetComponentsInChildren<T>(includeInactive); }
         public T GetComponentInParent<T>() { return gameObject.GetComponentInParent<T>(); }
-        public void SendMessage(string methodName, object value = null) { gameObject.SendMessage(methodName, value); }
-        public void BroadcastMessage(string methodName, object value = null) { gameObject.BroadcastMessage(methodName, value); }
     }
 
     public class Behaviour : Component
@@ -131,15 +120,13 @@ namespace UnityEngine
             if (!co.done) EngineHost.coroutines.Add(co);
             return co;
         }
-        public void StopAllCoroutines() { EngineHost.coroutines.RemoveAll(c => c.owner == this); }
         public void InvokeRepeating(string methodName, float time, float repeatRate)
         {
             EngineHost.invokes.Add(new EngineHost.Invocation { owner = this, method = methodName, next = Time.time + time, rate = repeatRate });
         }
-        public void CancelInvoke() { EngineHost.invokes.RemoveAll(i => i.owner == this); }
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         Transform parentTransform;
         internal List<Transform> children = new List<Transform>();
@@ -154,7 +141,6 @@ namespace UnityEngine
         }
         /// <summary>Rotation is kept as euler angles on each transform; it is not composed with the parent's.</summary>
         public Quaternion rotation { get { return Quaternion.Euler(euler); } set { euler = value.eulerAngles; } }
-        public Quaternion localRotation { get { return rotation; } set { rotation = value; } }
         public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
         public Vector3 localEulerAngles { get { return eulerAngles; } set { eulerAngles = value; } }
         public void Rotate(Vector3 eulerAngles) { rotation = Quaternion.Euler(euler + eulerAngles); }
@@ -186,7 +172,6 @@ namespace UnityEngine
             return t;
         }
         public Transform FindChild(string name) { return Find(name); }
-        public IEnumerator GetEnumerator() { return children.GetEnumerator(); }
     }
 
     public sealed class Coroutine
@@ -259,7 +244,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Console.Error.WriteLine(message); }
-        public static void LogWarning(object message) { Console.Error.WriteLine("warning: " + message); }
         public static void LogError(object message) { Console.Error.WriteLine("error: " + message); }
         public static void LogException(Exception e) { Console.Error.WriteLine("exception: " + (e is TargetInvocationException ? e.InnerException : e)); }
     }
@@ -272,7 +256,6 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public class RequireComponent : Attribute { public RequireComponent(Type type) { } }
     public class ExecuteInEditMode : Attribute { }
-    public class SerializeField : Attribute { }
     public class RPC : Attribute { }
 
     /// <summary>The host's side: scene registry, frames, life cycle calls, physics and cloning.</summary>
@@ -513,13 +496,13 @@ namespace UnityEngine
             return copy;
         }
 
-        /// <summary>Copies the serialized (public) fields; references into the cloned hierarchy point at the clones.</summary>
+        /// <summary>Copies the public (serialized) fields; references into the cloned hierarchy point at the clones.</summary>
         static void CopyFields(Object from, Object to, Dictionary<Object, Object> map)
         {
             for (Type t = from.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
+                    if (!f.IsPublic) continue;
                     object value = f.GetValue(from);
                     Object obj = value as Object;
                     Array array = value as Array;

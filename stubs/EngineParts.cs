@@ -78,7 +78,6 @@ namespace UnityEngine
         public Material() { }
         public Material(Material source) { color = source.color; colors = new Dictionary<string, Color>(source.colors); }
         public void SetColor(string property, Color value) { colors[property] = value; }
-        public Color GetColor(string property) { Color c; return colors.TryGetValue(property, out c) ? c : Color.black; }
     }
 
     /// <summary>material gives this renderer its own copy of the shared material, as the engine does.</summary>
@@ -147,8 +146,7 @@ namespace UnityEngine
 
     public static class Handheld
     {
-        public static int vibrations;
-        public static void Vibrate() { vibrations++; }
+        public static void Vibrate() { }
     }
 
     public static class Gizmos

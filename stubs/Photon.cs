@@ -73,15 +73,12 @@ public class TypedLobby
     public static readonly TypedLobby Default = new TypedLobby();
 }
 
-/// <summary>The component that carries RPCs: All runs the [RPC] method here at once, Others hands it to the other players.</summary>
+/// <summary>The component that carries RPCs: All runs the [RPC] method here at once; the other players are not clients here, so Others reaches no one.</summary>
 public class PhotonView : Component
 {
-    public List<KeyValuePair<string, object[]>> sentToOthers = new List<KeyValuePair<string, object[]>>();
-
     public void RPC(string methodName, PhotonTargets target, params object[] parameters)
     {
         if (target == PhotonTargets.All) ReceiveRPC(methodName, parameters);
-        else if (PhotonNetwork.otherPlayers.Length > 0) sentToOthers.Add(new KeyValuePair<string, object[]>(methodName, parameters));
     }
 
     /// <summary>An RPC arriving here, from this client or another player.</summary>

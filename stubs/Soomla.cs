@@ -74,11 +74,10 @@ namespace Soomla.Store
     public static class SoomlaStore
     {
         internal static List<string> pendingPurchases = new List<string>();
-        public static bool billingServiceStarted;
 
         public static void Initialize(IStoreAssets storeAssets) { StoreInfo.goods = storeAssets.GetGoods().ToList(); }
-        public static void StartIabServiceInBg() { billingServiceStarted = true; }
-        public static void StopIabServiceInBg() { billingServiceStarted = false; }
+        public static void StartIabServiceInBg() { }
+        public static void StopIabServiceInBg() { }
 
         /// <summary>A test's own call: billing reports the pending purchase of this item as paid.</summary>
         public static bool MarkPurchasePaid(string itemId)
