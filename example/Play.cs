@@ -53,10 +53,7 @@ public static class Play
                 return Press(words[1], words[2], argument);
             case "dialog":
                 if (words.Length < 2) return "usage: dialog <Yes|No|OK>";
-                string answer = words[1];
-                foreach (string known in new[] { "Yes", "No", "OK" })
-                    if (string.Equals(answer, known, StringComparison.OrdinalIgnoreCase)) answer = known;
-                GUI.Click(answer);
+                GUI.Click(words[1]);
                 FrameAndLoad();
                 return "";
             case "wait":
