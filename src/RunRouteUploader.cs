@@ -12,6 +12,11 @@ public class RunRouteUploader : MonoBehaviour
 
     public static void addRunRoute(RunRoute runRoute, LevelInformation li)
     {
+        // A solo race records no waypoints; such a route is not uploaded.
+        if (runRoute.waypoints.Count == 0)
+        {
+            return;
+        }
         Debug.Log("Added new RunRoute to upload.");
         queuedRunRoutes.Add(new Pair<RunRoute, LevelInformation>(runRoute, li));
     }

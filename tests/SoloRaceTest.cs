@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -23,7 +25,13 @@ public class SoloRaceTest : GameTest
         Assert.Equal(1, Find<GeneralSoundManager>().cheers.playCount);
         string time = Regex.Match(goal, @"TimeToGoal: (\S+)").Groups[1].Value;
 
+        // A solo race records no route; the menu's uploader must not fail on an empty one.
+        TextWriter error = Console.Error;
+        StringWriter log = new StringWriter();
+        Console.SetError(log);
         Do("press Back BackToMenu.OnClick", "press Solo Solo.OnClick", "wait 0.1");
+        Console.SetError(error);
+        Assert.DoesNotContain("exception:", log.ToString());
         Assert.Contains("PopupMessage: unlocked Tutorial 2", Screen());
         Do("press PopupClose Button.onClick", "wait 0.1");
         Assert.Contains("PopupMessage: unlocked Tutorial 3", Screen());
