@@ -77,6 +77,12 @@ public class StyleManager : MonoBehaviour {
 
     public void applyStyle(Color characterColor, Color color, StyleSingleton.Trail trail, StyleSingleton.Particel particel, int characterId)
     {
+        // An id past the end is logged and the current model is kept.
+        if (characterId >= characterModelPrefab.Length)
+            Debug.LogError("Invalid Character id: " + characterId);
+        else
+            setCharacterModel(characterModelPrefab[characterId]);
+
         // Paint the first character renderer with character color
         SkinnedMeshRenderer firstRenderer = gameObject.GetComponentInChildren<SkinnedMeshRenderer>();
         firstRenderer.material.color = characterColor;
@@ -107,11 +113,5 @@ public class StyleManager : MonoBehaviour {
         // 3
         trail3.SetActive( trail == StyleSingleton.Trail.TRAIL3 );
         trail3.GetComponent<TrailRenderer>().material.SetColor( TRAIL_COLOR_KEY, color );
-
-        // An id past the end is logged and the current model is kept.
-        if (characterId >= characterModelPrefab.Length)
-            Debug.LogError("Invalid Character id: " + characterId);
-        else
-            setCharacterModel(characterModelPrefab[characterId]);
     }
 }

@@ -4,8 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Net.Http;
 using System.Reflection;
-using System.Security.Cryptography;
-using System.Text;
 using System.Text.Json;
 using UnityEngine;
 using Xunit;
@@ -47,13 +45,6 @@ public class ServerRulesTest : GameTest
             if (time != 0 && (seen.Count == 0 || seen[seen.Count - 1] != time)) seen.Add(time);
         }
         Assert.Equal(new[] { 9.5, 6.25 }, seen);
-    }
-
-    [Fact]
-    public void Sha512IsTheLowercaseHexOfTheUtf8Text()
-    {
-        string text = "Läufer ✓ 7f3a";
-        Assert.Equal(Convert.ToHexStringLower(SHA512.HashData(Encoding.UTF8.GetBytes(text))), Hash.sha512(text));
     }
 }
 

@@ -56,7 +56,7 @@ public class ShopAndStyleTest : GameTest
         Do("press StyleButton Style.show", "press ccRedToggle Style.redCharacterColorHit", "press t2Toggle Style.trail2Hit");
         Assert.Equal(StyleSingleton.CharacterColor.RED, StyleSingleton.getInstance().getCharacterColor());
         StyleManager runner = Find<StyleManager>();
-        Assert.Equal(StyleSingleton.getInstance().getCharacterColorForCharacterColor(StyleSingleton.CharacterColor.RED).r, runner.characterRenderer.material.color.r);
+        Assert.Equal(StyleSingleton.getInstance().getCharacterColorForCharacterColor(StyleSingleton.CharacterColor.RED), runner.characterRenderer.material.color);
         Assert.True(runner.transform.Find("Trail2").gameObject.activeSelf);
 
         Play.LoadMenu();
