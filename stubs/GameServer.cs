@@ -18,7 +18,7 @@ public class GameServer : IDisposable
 {
     private record TimeEntry(string Level, string Time, string Multi, string Name, string DeviceId, double Value, int Index);
 
-    private record RouteEntry(string Level, string Name, string RunRoute, string DeviceId);
+    private record RouteEntry(string Level, string Name, string RunRoute, string DeviceId, double FinishTime);
 
     // Script name -> required form fields (a signed script ends with "sign") and its nonce type.
     private static readonly Dictionary<string, (string[] Fields, string NonceType)> Scripts = new Dictionary<string, (string[] Fields, string NonceType)>
@@ -164,7 +164,7 @@ public class GameServer : IDisposable
                 times.Add(new TimeEntry(v[0], v[1], v[2], v[3], v[4], value, times.Count));
                 return "ok";
             case "uploadRunRoute":
-                routes.Add(new RouteEntry(v[0], v[2], v[3], v[7]));
+                routes.Add(new RouteEntry(v[0], v[2], v[3], v[7], double.TryParse(v[6], NumberStyles.Float, CultureInfo.InvariantCulture, out double f) ? f : 0));
                 return "ok";
             case "retrieveBots":
                 type = "application/json";
@@ -202,7 +202,7 @@ public class GameServer : IDisposable
     {
         var style = new { characterColorEnum = "STANDARD", trailEnum = "NONE", particelEnum = "NONE", characterModelId = 0 };
         return Enumerable.Reverse(routes)
-            .Where(r => level != "" && r.Level == level)
+            .Where(r => level != "" && r.Level == level && r.FinishTime > 0)
             .Select(r => (Route: r, Queue: routes.LastOrDefault(q => q.Level == "" && q.DeviceId == r.DeviceId)))
             .Where(p => p.Queue != null)
             .Take(9)

@@ -17,13 +17,16 @@ public class BotsAndUploadsTest : GameTest
     {
         Do("press PlayerName PlayerNameInput.OnEndEdit Alice");
         OnlineRaceToGoalAndBack();
+        // A race left before the goal makes no bot.
+        QueueOnline();
+        Do("wait 15.5", "wait 4", "press Back BackToMenu.OnClick", "dialog Yes", "wait 1.5");
 
         QueueOnline();
         Assert.Contains("QueuePlayers: 1/10", Screen());
         Do("wait 1.5");
         Assert.Contains("QueuePlayers: 2/10", Screen());
         Do("wait 14", "wait 1");
-        GameObject bot = EngineHost.SceneObjects().First(g => g.name == "Player" && g.GetComponent<BotControlScript>() == null);
+        GameObject bot = EngineHost.SceneObjects().Single(g => g.name == "Player" && g.GetComponent<BotControlScript>() == null);
         Assert.Equal("Alice", bot.transform.Find("NameLabel").GetComponent<TextMesh>().text);
         float start = bot.transform.position.x;
         Do("wait 4");
