@@ -41,8 +41,8 @@ public class ResetUserData : MonoBehaviour
     }
 
     /// <summary>
-    /// Removes every listed store item, saved game state and level pack, then wipes PlayerPrefs and
-    /// reloads levels.
+    /// Removes every listed store item, saved game state and level pack, then wipes PlayerPrefs,
+    /// reloads levels and loads the current scene again, so it shows the reset game.
     /// </summary>
     private void resetGame()
     {
@@ -77,6 +77,7 @@ public class ResetUserData : MonoBehaviour
         // progress.
         PlayerPrefs.DeleteAll();
         LevelManager.reload();
+        Application.LoadLevel(Application.loadedLevelName);
 
     }
 }

@@ -46,13 +46,20 @@ public class MenuTest : GameTest
     {
         BestTimes(4, "Tutorial1");
         ClosePopups();
-        Do("press Options Button.onClick", "press ResetButton ResetUserData.OnClick");
+        Do("press PlayerName PlayerNameInput.OnEndEdit Alice", "press Options Button.onClick", "press ResetButton ResetUserData.OnClick");
         Assert.Contains("dialog: Do you really want to reset | the userdata?", Screen());
         Do("dialog No");
         Assert.Contains("MainMenu/Stars: 3", Screen());
         Do("press ResetButton ResetUserData.OnClick", "dialog Yes", "wait 0.1");
         Assert.Contains("MainMenu/Stars: 0", Screen());
         Assert.DoesNotContain("dialog:", Screen());
+        // The open menu shows the reset game at once.
+        Do("press Solo Solo.OnClick", "wait 0.1");
+        string menu = Screen();
+        Assert.DoesNotContain("BestTime:", menu);
+        Assert.DoesNotContain("unlocked", menu);
+        Assert.DoesNotContain("Alice", menu);
+        Assert.Contains("Pack1Level2/Locked: locked", menu);
     }
 
     [Fact]
