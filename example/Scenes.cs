@@ -412,8 +412,8 @@ public static class Scenes
     // ---------------------------------------------------------------- level
 
     /// <summary>
-    /// One layout for every level: start at x 1, checkpoints at 1 and 10, a death zone at 20 (jump over
-    /// it), a camera zone at 25 and the goal at 30. Nothing starts at the origin: the racers' sync
+    /// One layout for every level: start at x 1, the start cage at 2, checkpoints at 1 and 10, a death
+    /// zone at 20 (jump over it), a camera zone at 25 and the goal at 30. Nothing starts at the origin: the racers' sync
     /// takes an all-zero position for "no update yet".
     /// </summary>
     static void BuildLevel()
@@ -428,7 +428,7 @@ public static class Scenes
         Timer timer = Obj("Timer").AddComponent<Timer>();
         timer.timerText = Txt("TimerText", timer.gameObject);
         StartRace start = Obj("StartRace").AddComponent<StartRace>();
-        start.playerCache = Obj("StartCage", start.gameObject, 1.5f, 0);
+        start.playerCache = Obj("StartCage", start.gameObject, 2, 0);
         Box(start.playerCache, 0.5f, 20, false);
         start.timer = timer;
         start.countdownNumPrefab = FxPrefab("Countdown", "");

@@ -435,17 +435,21 @@ namespace UnityEngine
             return found;
         }
 
-        /// <summary>Bodies move by their velocity (forces added first); a body's collider overlapping a trigger sends Enter once, then Stay.</summary>
+        /// <summary>Bodies move by their velocity (forces added first), but a non-kinematic body does not move into
+        /// another object's non-trigger collider; a body's collider overlapping a trigger sends Enter once, then Stay.</summary>
         static void Physics()
         {
             List<GameObject> active = ActiveObjects().ToList();
+            List<Collider2D> colliders = active.SelectMany(g => g.GetComponents<Collider2D>()).Where(c => c.enabled).ToList();
             foreach (Rigidbody2D body in active.SelectMany(g => g.GetComponents<Rigidbody2D>()).ToList())
             {
                 body.velocity += body.force / body.mass * FrameTime;
                 body.force = Vector2.zero;
+                Vector3 from = body.transform.position;
+                bool wasInside = HitsSolid(body, colliders);
                 body.transform.position += (Vector3)(body.velocity * FrameTime);
+                if (!body.isKinematic && !wasInside && HitsSolid(body, colliders)) body.transform.position = from;
             }
-            List<Collider2D> colliders = active.SelectMany(g => g.GetComponents<Collider2D>()).Where(c => c.enabled).ToList();
             HashSet<Tuple<Collider2D, Collider2D>> now = new HashSet<Tuple<Collider2D, Collider2D>>();
             foreach (Collider2D own in colliders.Where(c => c.GetComponent<Rigidbody2D>() != null).ToList())
                 foreach (Collider2D trigger in colliders.Where(c => c.isTrigger && c.gameObject != own.gameObject).ToList())
@@ -458,6 +462,11 @@ namespace UnityEngine
                     foreach (MonoBehaviour mb in own.GetComponents<MonoBehaviour>()) Call(mb, message, trigger);
                 }
             touching = now;
+        }
+
+        static bool HitsSolid(Rigidbody2D body, List<Collider2D> colliders)
+        {
+            return body.GetComponents<Collider2D>().Any(own => own.enabled && colliders.Any(c => !c.isTrigger && c.gameObject != body.gameObject && own.Overlaps(c)));
         }
 
         internal static Object Clone(Object original, Vector3? position, Quaternion? rotation)

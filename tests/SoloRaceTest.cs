@@ -8,11 +8,13 @@ public class SoloRaceTest : GameTest
     [Fact]
     public void SoloRaceCountsDownDiesRespawnsFinishesWithStarsAndSavesTheBestTime()
     {
-        Do("press Solo Solo.OnClick", "press Pack1Level1 LevelHandler.startLevel", "wait 1.5");
+        // Right held from the load: the start cage holds the runner until GO.
+        Do("press Solo Solo.OnClick", "press Pack1Level1 LevelHandler.startLevel", "press Right ButtonHandler.SetAxisPositiveState Horizontal", "wait 1.5");
         Assert.Contains("Countdown: 4", Screen());
         Do("wait 3");
         Assert.Contains("Go: GO!", Screen());
-        Do("press Right ButtonHandler.SetAxisPositiveState Horizontal", "wait 2");
+        Assert.DoesNotContain("Checkpoint!", Screen());
+        Do("wait 1.5");
         string run = Screen();
         Assert.Contains("Checkpoint1/CheckpointEffect: Checkpoint!", run);
         Assert.Matches("DeathInfo: O(ops|uch)!", run);
