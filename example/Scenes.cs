@@ -97,6 +97,13 @@ public static class Scenes
         return p;
     }
 
+    /// <summary>The Left, Right and Jump touch buttons that move the runner.</summary>
+    static void TouchControls()
+    {
+        GameObject touch = Obj("TouchControls");
+        foreach (string n in new[] { "Left", "Right", "Jump" }) Obj(n, touch).AddComponent<ButtonHandler>();
+    }
+
     /// <summary>14 ordinary characters (one per achievement kind, the default runner first), then 5 specials.</summary>
     static GameObject[] CharacterModels()
     {
@@ -184,6 +191,7 @@ public static class Scenes
         GameObject loading = Off(Obj("LoadingScreen"));
         loading.AddComponent<LoadingScreen>().text = Label(loading, "");
         GameObject runner = Runner(1, 0); // not at the origin, as in the levels
+        TouchControls(); // the runner is the player's while queued
         GameObject mainMenu = Obj("MainMenu");
         LevelChooserHandler chooser = Obj("LevelChooser").AddComponent<LevelChooserHandler>();
         DailyChallenegeHandler challenge = Obj("DailyChallenge").AddComponent<DailyChallenegeHandler>();
@@ -234,7 +242,7 @@ public static class Scenes
         chooser.quickjoinButton = Btn("QuickJoin", canvas, "Quick join");
         chooser.randomButton = Btn("Random", canvas, "Random race");
         Btn("ChooserShop", canvas, "Buy level packs");
-        Btn("ChooserBack", canvas, "Back");
+        Btn("ChooserBack", canvas, "Back").AddComponent<Button>().onClick.AddListener(() => chooser.hide());
         GameObject packs = Obj("Packs", Obj("ScrollView", canvas));
         LevelPack[] levelPacks = LevelManager.getInstance().getLevelPacks();
         for (int p = 1; p <= levelPacks.Length; p++)
@@ -391,14 +399,15 @@ public static class Scenes
         LeaveQueue leave = leaveGo.AddComponent<LeaveQueue>();
         leave.button = leaveGo;
         leave.networkQueueManager = queue;
-        GameObject countdownGo = Obj("Countdown");
+        // The queue's labels sit under the Leave queue button, so they show only while queued.
+        GameObject countdownGo = Obj("Countdown", leaveGo);
         GameStartCountdown countdown = countdownGo.AddComponent<GameStartCountdown>();
         countdown.text = Label(countdownGo, "");
         queue.toggleGameObjects = new[] { mainMenu };
         queue.leaveQueue = leave;
         queue.quitGame = quit;
         queue.gameStartCountdown = countdown;
-        queue.playerInQueueLabel = Txt("QueuePlayers", null);
+        queue.playerInQueueLabel = Txt("QueuePlayers", leaveGo);
         queue.loadingScreen = loading;
         queue.sceneChanger = changer;
         NetSync(runner, mv);
@@ -422,8 +431,7 @@ public static class Scenes
         SceneChanger changer = Obj("SceneChanger").AddComponent<SceneChanger>();
         MessageViewer mv = Messages();
         GameObject runner = Runner(1, 0);
-        GameObject touch = Obj("TouchControls");
-        foreach (string n in new[] { "Left", "Right", "Jump" }) Obj(n, touch).AddComponent<ButtonHandler>();
+        TouchControls();
 
         Timer timer = Obj("Timer").AddComponent<Timer>();
         timer.timerText = Txt("TimerText", timer.gameObject);

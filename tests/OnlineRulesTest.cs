@@ -21,7 +21,7 @@ public class OnlineRulesTest : GameTest
         while (Time.realtimeSinceStartup - created < seconds) EngineHost.Frame();
     }
 
-    static string Countdown() { return Array.Find(Screen().Split('\n'), l => l.StartsWith("Countdown:")); }
+    static string Countdown() { return Array.Find(Screen().Split('\n'), l => l.StartsWith("LeaveQueue/Countdown:"))?.Substring("LeaveQueue/".Length); }
 
     [Fact]
     public void QueueNeedsTenForTenSecondsThenStartsWithWhoIsThereAndLoadsTheLevelAtZero()

@@ -47,11 +47,15 @@ public class QueueTest : GameTest
     {
         QueueOnline();
         Assert.NotNull(PhotonNetwork.room);
-        Do("press LeaveQueue LeaveQueue.OnClick");
+        Do("wait 11");
+        Assert.Matches(@"Countdown: \d", Screen());
+        Do("press LeaveQueue LeaveQueue.OnClick", "wait 6");
         Assert.Null(PhotonNetwork.room);
         Assert.False(PhotonNetwork.connected);
         string menu = Screen();
         Assert.DoesNotContain("LeaveQueue", menu);
+        Assert.DoesNotContain("Countdown:", menu);
+        Assert.DoesNotContain("QueuePlayers:", menu);
         Assert.Contains("MainMenu/Online: Online", menu);
     }
 }
