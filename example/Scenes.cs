@@ -422,8 +422,8 @@ public static class Scenes
 
     /// <summary>
     /// One layout for every level: start at x 1, the start cage at 2, checkpoints at 1 and 10, a death
-    /// zone at 20 (jump over it), a camera zone at 25 and the goal at 30. Nothing starts at the origin: the racers' sync
-    /// takes an all-zero position for "no update yet".
+    /// zone at 20 (jump over it), a camera zone at 25 and the goal at 30. Nothing starts at the origin:
+    /// the racers' sync takes an all-zero position for "no update yet".
     /// </summary>
     static void BuildLevel()
     {

@@ -446,9 +446,9 @@ namespace UnityEngine
                 body.velocity += body.force / body.mass * FrameTime;
                 body.force = Vector2.zero;
                 Vector3 from = body.transform.position;
-                bool wasInside = HitsSolid(body, colliders);
+                bool blocks = !body.isKinematic && !HitsSolid(body, colliders);
                 body.transform.position += (Vector3)(body.velocity * FrameTime);
-                if (!body.isKinematic && !wasInside && HitsSolid(body, colliders)) body.transform.position = from;
+                if (blocks && HitsSolid(body, colliders)) body.transform.position = from;
             }
             HashSet<Tuple<Collider2D, Collider2D>> now = new HashSet<Tuple<Collider2D, Collider2D>>();
             foreach (Collider2D own in colliders.Where(c => c.GetComponent<Rigidbody2D>() != null).ToList())
