@@ -297,13 +297,20 @@ public class BotHandler : MonoBehaviour
         }
         else
         {
-            // If parsing throws, setBotData is not reached and the previous room name stays
-            // stored.
-            BotDataFromServer serverData = JsonUtility.FromJson<BotDataFromServer>(download.text);
+            // A reply that fails to parse stores no bots for this room, so polling goes on.
+            try
+            {
+                BotDataFromServer serverData = JsonUtility.FromJson<BotDataFromServer>(download.text);
 
-            List<BotData> botData = serverData.toBotData();
-            BotDataStorage.setBotData(roomName, botData);
-            Debug.Log(botData.Count + " bots loaded.");
+                List<BotData> botData = serverData.toBotData();
+                BotDataStorage.setBotData(roomName, botData);
+                Debug.Log(botData.Count + " bots loaded.");
+            }
+            catch (Exception e)
+            {
+                Debug.Log("loadBotData: Error parsing: " + e.Message);
+                BotDataStorage.setBotData(roomName, null);
+            }
         }
     }
 

@@ -185,7 +185,7 @@ public class DailyChallenegeHandler : Photon.MonoBehaviour
 	
 					string placeAndName = (i+1) + ". " + playerName;
 					
-					string timeString = GuiHelper.toNiceTimeString(float.Parse(playerTime), true);
+					string timeString = GuiHelper.toNiceTimeString(float.Parse(playerTime, System.Globalization.CultureInfo.InvariantCulture), true);
 					
 					// "c" is "1" on the entry that belongs to this device, which is highlighted.
 					if(currentPlayer == "1")

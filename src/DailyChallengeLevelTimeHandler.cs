@@ -99,7 +99,7 @@ public class DailyChallengeLevelTimeHandler : MonoBehaviour
 		WWWForm form = new WWWForm();
 		
 		string level = li.getPermaLevelId() + "";
-		string timeRaceString = time.ToString();
+		string timeRaceString = time.ToString(System.Globalization.CultureInfo.InvariantCulture);
 		string multiplayerString = (multiplayer ? "1" : "0");
 		string playerName = PhotonNetwork.playerName;
 		string deviceId = SystemInfo.deviceUniqueIdentifier; 

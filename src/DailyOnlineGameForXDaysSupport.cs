@@ -39,11 +39,16 @@ public class DailyOnlineGameForXDaysSupport
             }
         } else
         {
-            // A first game or a gap of more than one day restarts the streak at zero. Example:
-            // three consecutive days give a count of 2.
+            // A first game or a gap of more than one day starts a new streak of one day. Example:
+            // three consecutive days give a count of 3.
             PlayerPrefs.SetString(LAST_GAME_KEY, DateTime.Today.ToString());
-            PlayerPrefs.SetInt(NUM_OF_GAMES_KEY, 0);
-            currentDays = 0;
+            PlayerPrefs.SetInt(NUM_OF_GAMES_KEY, 1);
+            currentDays = 1;
+            if (currentDays > getMaxDays())
+            {
+                PlayerPrefs.SetInt(MAX_NUM_OF_GAMES_KEY, currentDays);
+                maxDays = currentDays;
+            }
         }
     }
 

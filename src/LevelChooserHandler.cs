@@ -201,6 +201,7 @@ public class LevelChooserHandler : Photon.MonoBehaviour {
 
 	public virtual void OnFailedToConnectToPhoton(DisconnectCause cause) {
 		shownNameForAfterLobbyConnect = null;
+		loadingScreen.SetActive(false);
 	}
 
 	private void joinOnlineGameForShownLevelNameWithinLobby(string shownName) {

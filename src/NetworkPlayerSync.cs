@@ -298,6 +298,7 @@ public class NetworkPlayerSync : Photon.MonoBehaviour {
 	{
 		notifyAllPlayers();
 		addNetworkPlayerSyncHandler(otherPlayer.ID);
+		multiplayerGame = true;
 		this.messageVIewer.showMessage(otherPlayer.name + " connected.");
 	}
 

@@ -29,6 +29,9 @@ public class NetworkPlayerSyncHandler
         this.remotePlayer = remotePlayer;
         this.playerName = playerName;
         this.arrow = arrow;
+        // The first packet interpolates over the time since this racer was added, not since the
+        // game started.
+        lastSynchronizationTime = Time.time;
 
         // Includes inactive children, so the arrow can be coloured while hidden.
         arrow.GetComponentsInChildren<UnityEngine.UI.Image>(true)[0].color = color;

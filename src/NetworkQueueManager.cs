@@ -240,16 +240,16 @@ public class NetworkQueueManager : Photon.MonoBehaviour {
         // Player joined! So tell him when the game starts
         if( startTime != START_TIME_NOT_SET && PhotonNetwork.isMasterClient )
         {
-            // A late joiner learns the countdown through the same RPC. Every client receives it
-            // again.
-            photonView.RPC( "setStartTime", PhotonTargets.All, startTime );
+            // A late joiner learns the countdown through the same RPC, as network time. Every client
+            // receives it again.
+            photonView.RPC( "setStartTime", PhotonTargets.All, getNetworkTime() + (startTime - Time.realtimeSinceStartup) );
         }
     }
     
     void OnPhotonPlayerDisconnected()
     {
-        // With enough players left, the countdown keeps running.
-        if( PhotonNetwork.room.playerCount >= playersToStart )
+        // With enough players and bots left, the countdown keeps running.
+        if( calcPlayerCount() >= playersToStart )
         {
             // There are still enough player in this room or the game is running, so do nothing
             return;

@@ -20,7 +20,8 @@ public class Online : Photon.MonoBehaviour
         loadingScreen.SetActive(true);
         if (PhotonNetwork.connected)
         {
-            levelChooser.showLevelChooser(LevelChooserHandler.Mode.ONLINE);
+            // Already in the lobby: no lobby callback follows, so the chooser opens here.
+            OnJoinedLobby();
         }
         else
         {

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text;
 using UnityEngine;
 
@@ -26,8 +27,9 @@ public class RunRoute
         StringBuilder sb = new StringBuilder();
         sb.Append(version);
         sb.Append(valueDelemiter);
-        // finishTime uses default float formatting, unlike the two-decimal waypoint values.
-        sb.Append(finishTime);
+        // finishTime uses default float formatting, unlike the two-decimal waypoint values. All
+        // numbers are written with a dot, whatever the device's locale.
+        sb.Append(finishTime.ToString(CultureInfo.InvariantCulture));
         foreach (Waypoint wp in waypoints)
         {
             sb.Append(valueDelemiter);
@@ -41,18 +43,18 @@ public class RunRoute
         StringBuilder sb = new StringBuilder();
         // Example: position (1.5, 2, 0), velocity (3, -1) and time 4.25 give
         // 1.50_2.00_0.00_3.00_-1.00_4.25.
-        sb.Append(wp.position.x.ToString(decimalFormat));
+        sb.Append(wp.position.x.ToString(decimalFormat, CultureInfo.InvariantCulture));
         sb.Append(valueDelemiter);
-        sb.Append(wp.position.y.ToString(decimalFormat));
+        sb.Append(wp.position.y.ToString(decimalFormat, CultureInfo.InvariantCulture));
         sb.Append(valueDelemiter);
-        sb.Append(wp.position.z.ToString(decimalFormat));
+        sb.Append(wp.position.z.ToString(decimalFormat, CultureInfo.InvariantCulture));
         sb.Append(valueDelemiter);
         // Only x and y of velocity are written, matching its Vector2 type.
-        sb.Append(wp.velocity.x.ToString(decimalFormat));
+        sb.Append(wp.velocity.x.ToString(decimalFormat, CultureInfo.InvariantCulture));
         sb.Append(valueDelemiter);
-        sb.Append(wp.velocity.y.ToString(decimalFormat));
+        sb.Append(wp.velocity.y.ToString(decimalFormat, CultureInfo.InvariantCulture));
         sb.Append(valueDelemiter);
-        sb.Append(wp.time.ToString(decimalFormat));
+        sb.Append(wp.time.ToString(decimalFormat, CultureInfo.InvariantCulture));
         return sb.ToString();
     }
 

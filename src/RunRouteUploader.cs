@@ -70,8 +70,8 @@ public class RunRouteUploader : MonoBehaviour
         string runRouteString = runRoute.toString();
         string numOfWaypoints = runRoute.waypoints.Count.ToString();
         // Uses the time of the last waypoint, so the route must hold at least one waypoint.
-        string runRouteLengthInSec = runRoute.waypoints[runRoute.waypoints.Count - 1].time.ToString();
-        string finishTime = runRoute.finishTime.ToString();
+        string runRouteLengthInSec = runRoute.waypoints[runRoute.waypoints.Count - 1].time.ToString(System.Globalization.CultureInfo.InvariantCulture);
+        string finishTime = runRoute.finishTime.ToString(System.Globalization.CultureInfo.InvariantCulture);
         string deviceId = SystemInfo.deviceUniqueIdentifier;
         form.AddField("level", level);
         form.AddField("version", version);

@@ -27,10 +27,10 @@ public class Tokenizer
     }
 
     /// <summary>
-    /// Parsed with the current culture, the same one the numbers were written with.
+    /// Parsed with a dot as the decimal separator, as RunRoute writes numbers on every device.
     /// </summary>
     public float nextAsFloat()
     {
-        return float.Parse(nextAsString());
+        return float.Parse(nextAsString(), System.Globalization.CultureInfo.InvariantCulture);
     }
 }

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -15,6 +16,7 @@ public class BotsAndUploadsTest : GameTest
     [Fact]
     public void RecordedRunnersJoinTheQueueRaceTheirRouteFinishAndLeave()
     {
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");   // a device that writes decimals with a comma
         Do("press PlayerName PlayerNameInput.OnEndEdit Alice");
         OnlineRaceToGoalAndBack();
         // A race left before the goal makes no bot.

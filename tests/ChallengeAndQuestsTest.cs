@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -7,6 +8,7 @@ public class ChallengeAndQuestsTest : GameTest
     [Fact]
     public void DailyChallengeShowsRanksRacesOnlineAndPaysTheRewardsOnce()
     {
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");   // a device that writes decimals with a comma
         Do("press PlayerName PlayerNameInput.OnEndEdit Alice", "press ChallengeButton DailyChallenegeHandler.showDailyChallengeScreen", "wait 1");
         string screen = Screen();
         Assert.Contains("ChallengeLevel/Name: Tutorial 1", screen);
@@ -22,6 +24,7 @@ public class ChallengeAndQuestsTest : GameTest
         string ranked = Screen();
         Assert.Matches(@"ChallengeScreen/Rank: 1 - 0:0\d\.\d\d", ranked);
         Assert.Contains(">1. Alice</color>", ranked);
+        Assert.Matches(@"RanklistTimes: <color=""#[0-9A-F]{8}"">0:0\d\.\d\d</color>", ranked);
         Assert.Equal(1, DailyChallenegeHandler.getBestRankEver());
 
         server.CloseChallenge();

@@ -12,6 +12,7 @@ public class OnlineRaceTest : GameTest
         Assert.Contains("ChooserCanvas/Header: MULTI-PLAYER", chooser);
         Assert.Contains("ChooserCanvas/OnlineTickets: 520", chooser);
         Assert.Contains("PopupMessage: You just earned 500 multiplayer tickets by being under the first players!", chooser);
+        Assert.DoesNotContain("LoadingScreen", Do("press PopupClose Button.onClick", "press Online Online.OnClick", "screen"));   // connected
 
         QueueOnline();
         Assert.Equal("Tutorial 1", PhotonNetwork.room.customProperties["MAP"]);
@@ -43,7 +44,7 @@ public class OnlineRaceTest : GameTest
 
         Do("press Back BackToMenu.OnClick");
         Assert.Matches("Win <color=[^>]*>4 multiplayer games", Find<DailyVisualizer>().text.text);
-        Assert.True(DailyOnlineGameForXDaysSupport.getCurrentDays() == 0 && PlayXOnlineGamesCount() == 1);
+        Assert.True(DailyOnlineGameForXDaysSupport.getCurrentDays() == 1 && PlayXOnlineGamesCount() == 1);
     }
 
     static int PlayXOnlineGamesCount() { return ShopHandler.getNum("storage_online_games_started"); }

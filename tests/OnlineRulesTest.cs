@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using Xunit;
 
@@ -68,6 +69,55 @@ public class OnlineRulesTest : GameTest
         Assert.Equal("Tutorial1", Application.loadedLevelName);
     }
 
+    [Fact]
+    public void APlayerJoiningAndLeavingDuringTheCountdownKeepsItWhileABotStillFillsTheRoom()
+    {
+        RulesKit.UploadRoute("BotA", "", Route(0, 0));
+        RulesKit.UploadRoute("BotA", "1", Route(1, 30));
+        JoinQueue();
+        QueueAge(10.2f);
+        Assert.Contains("QueuePlayers: 2/2", Screen());
+        QueueAge(11f);
+        PhotonPlayer late = PhotonNetwork.AddOtherPlayer("Late");
+        Do("wait 0.1");
+        Assert.Equal("Countdown: 3", Countdown());   // the start time reaches everyone as network time
+        PhotonNetwork.RemoveOtherPlayer(late);
+        Do("wait 0.1");
+        Assert.Equal("Countdown: 3", Countdown());   // the bot still fills the room
+        QueueAge(15.2f);
+        Assert.Equal("Tutorial1", Application.loadedLevelName);
+    }
+
+    [Fact]
+    public void APlayerWhoConnectsDuringTheRaceMakesItAMultiplayerGame()
+    {
+        JoinQueue();
+        QueueAge(15.2f);
+        Assert.Equal("Tutorial1", Application.loadedLevelName);
+        PhotonPlayer bob = PhotonNetwork.AddOtherPlayer("Bob");
+        Do("wait 4");
+        Find<NetworkPlayerSync>().photonView.ReceiveRPC("playerFinished", bob.ID, 9.5f);
+        RunToGoal();
+        Assert.Contains("scoreRow/PlayerName: Bob", Screen());
+    }
+
+    [Fact]
+    public void ABotReplyThatFailsToParseLoadsNoBotsForThatRoomAndTheNextRoomLoadsAgain()
+    {
+        RulesKit.Signed("uploadRunRoute", "routeupload", "BotA", "level", "", "version", "1.0", "name", "BotA",
+            "runroute", "2.0_0_0.00_0.00_0.00_1.00_0.00_0.00", "numofwaypoints", "1", "routelengthinsec", "0", "finishtime", "0");
+        RulesKit.UploadRoute("BotA", "1", Route(1, 30));
+        JoinQueue();
+        QueueAge(1.5f);
+        Assert.Contains("QueuePlayers: 1/10", Screen());
+
+        Do("press LeaveQueue LeaveQueue.OnClick", "wait 0.5");
+        RulesKit.UploadRoute("BotA", "", Route(0, 0));
+        JoinQueue();
+        QueueAge(1.5f);
+        Assert.Contains("QueuePlayers: 2/10", Screen());
+    }
+
     static RunRoute Route(float y, float finish)
     {
         RunRoute route = new RunRoute { finishTime = finish };
@@ -111,10 +161,12 @@ public class OnlineRulesTest : GameTest
     [Fact]
     public void RunRouteTextKeepsEveryWaypointAndRefusesAnotherVersion()
     {
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");   // routes cross devices with a dot on every locale
         RunRoute route = new RunRoute { finishTime = 12.5f };
         route.addWaypoint(new Waypoint(new Vector3(1.5f, -2f, 0.25f), new Vector2(3f, -1.25f), 0.1f));
         route.addWaypoint(new Waypoint(new Vector3(10.75f, 0.5f, 0f), new Vector2(0f, 4f), 2.75f));
         string text = route.toString();
+        Assert.StartsWith("1.0_12.5_1.50_-2.00_0.25_3.00_-1.25_0.10_", text);
         RunRoute back = RunRoute.fromString(text);
         Assert.Equal(12.5f, back.finishTime);
         Assert.Equal(2, back.waypoints.Count);

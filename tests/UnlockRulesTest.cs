@@ -180,12 +180,10 @@ public class UnlockRulesTest : GameTest
         DailyOnlineGameForXDays ever = RulesKit.Achievement<DailyOnlineGameForXDays>(a => a.days = 2);
         DailyOnlineGameForXDaysTmp now = RulesKit.Achievement<DailyOnlineGameForXDaysTmp>(a => a.days = 2);
         ShopHandler.increaseNumOfOnlineGamesStarted();
-        RulesKit.DaysPass(1);
-        ShopHandler.increaseNumOfOnlineGamesStarted();
         ShopHandler.increaseNumOfOnlineGamesStarted();   // a second game on the same day adds nothing
         Assert.False(ever.isAchieved() || now.isAchieved());
         RulesKit.DaysPass(1);
-        ShopHandler.increaseNumOfOnlineGamesStarted();
+        ShopHandler.increaseNumOfOnlineGamesStarted();   // two days in a row: the two-day goal is met
         Assert.True(ever.isAchieved() && now.isAchieved());
 
         RulesKit.DaysPass(2);
