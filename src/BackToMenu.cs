@@ -12,7 +12,7 @@ public class BackToMenu:MonoBehaviour{
 		void Start(){
 			LevelInformation levelInformation=LevelManager.getInstance().getAllLevelInformations()[0];
 			// The menu button is hidden on the first level until it has been finished once.
-			if(levelInformation.getSceneName()==Application.loadedLevelName&&levelInformation.getBestTime()==float.MaxValue){
+			if(levelInformation.getSceneName()==Application.loadedLevelName&&levelInformation.getBestTime()==LevelInformation.NO_BEST_TIME){
 					button.gameObject.SetActive(false);
 			} else {
 					button.gameObject.SetActive(true);

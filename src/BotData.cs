@@ -239,8 +239,7 @@ public class BotHandler : MonoBehaviour
             } else
             {
                 float creationTimeOfGame = networkQueueManager.getGameCreationTime();
-                // -1 means the queue game has no creation time yet.
-                if (creationTimeOfGame == -1)
+                if (creationTimeOfGame == NetworkQueueManager.GAME_CREATION_TIME_NOT_SET)
                 {
                     return false;
                 } else

@@ -23,9 +23,9 @@ public class DailyChallenegeHandler : Photon.MonoBehaviour
     private const string BEST_RANK_EVER_KEY = "bestrankeversdasdfs";
     private const string POS_ACHIEVED_INFO_SHOWN_KEY = "POS_ACHIEVED_INFO_SHOWN_KEY";
     /// <summary>
-    /// Equals int.MaxValue, so any real rank compares as better than it.
+    /// Any real rank compares as better than it.
     /// </summary>
-    public const int POS_ACHIEVED_NOT_SET = 2147483647;
+    public const int POS_ACHIEVED_NOT_SET = int.MaxValue;
 
 
     private static int bestRankEver = POS_ACHIEVED_NOT_SET;

@@ -50,9 +50,9 @@ public class DailyManager
     {
         if(levelInformation != getLevelInformationForDaily(KEY_DAILY_LEVEL, KEY_DAILY_LEVEL_SET) || getLevelDaily().isAchieved()) return;
 
-        // Stars for an unbounded time give the minimum; the goal is one more, capped at 3.
-        // Example: minimum 0 gives a goal of 1.
-        int maxStar = levelInformation.getStarsForTime(float.MaxValue) + 1;
+        // The stars of the stored best time plus one, capped at 3. Example: no best time yet (0
+        // stars) gives a goal of 1.
+        int maxStar = levelInformation.getStarsForTime(LevelInformation.NO_BEST_TIME) + 1;
         if (maxStar > 3)
             maxStar = 3;
 
@@ -117,7 +117,7 @@ public class DailyManager
         string colorString = "<color=\"" + UnityTools.colorToHTML(importantColor) + "\">";
       
         LevelInformation li = getLevelInformationForDaily(KEY_DAILY_LEVEL, KEY_DAILY_LEVEL_SET);
-        int maxStar = li.getStarsForTime(float.MaxValue) + 1;
+        int maxStar = li.getStarsForTime(LevelInformation.NO_BEST_TIME) + 1;
         if (maxStar > 3)
             maxStar = 3;
         string starString = maxStar == 1 ? "star" : "stars";

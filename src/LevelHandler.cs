@@ -47,8 +47,8 @@ public class LevelHandler : Photon.MonoBehaviour {
 		name.text = levelinformation.getShownName();
 		timeFor2Star.text = GuiHelper.toNiceTimeString(levelinformation.getTimeForStars(2), true);
 		timeFor3Star.text = GuiHelper.toNiceTimeString(levelinformation.getTimeForStars(3), true);
-		bestTime.text = (levelinformation.getBestTime() == float.MaxValue ? string.Empty : GuiHelper.toNiceTimeString(levelinformation.getBestTime(), true));
-		switch (levelinformation.getStarsForTime(float.MaxValue)) {
+		bestTime.text = (levelinformation.getBestTime() == LevelInformation.NO_BEST_TIME ? string.Empty : GuiHelper.toNiceTimeString(levelinformation.getBestTime(), true));
+		switch (levelinformation.getStarsForTime(LevelInformation.NO_BEST_TIME)) {
 		case 3: bestTimeImage.sprite = levelchooserHandler.starImage3; break;
 		case 2: bestTimeImage.sprite = levelchooserHandler.starImage2; break;
 		case 1: bestTimeImage.sprite = levelchooserHandler.starImage1; break;

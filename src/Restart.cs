@@ -6,7 +6,7 @@ public class Restart:MonoBehaviour{
 			// On the first listed level with no best time yet, the restart button stays hidden;
 			// otherwise it shows only when not connected to Photon.
 			LevelInformation levelInformation=LevelManager.getInstance().getAllLevelInformations()[0];
-			if(levelInformation.getSceneName()==Application.loadedLevelName&&levelInformation.getBestTime()==float.MaxValue){
+			if(levelInformation.getSceneName()==Application.loadedLevelName&&levelInformation.getBestTime()==LevelInformation.NO_BEST_TIME){
 					button.gameObject.SetActive(false);
 			} else {
 					button.gameObject.SetActive(!PhotonNetwork.connected);

@@ -23,7 +23,7 @@ public class XStarsOnXLevel : Achievement
         var allLevel = LevelManager.getInstance().getAllLevelInformations();
         foreach (LevelInformation info in allLevel)
         {
-            if (info.getStarsForTime(float.MaxValue) >= starNum)
+            if (info.getStarsForTime(LevelInformation.NO_BEST_TIME) >= starNum)
             {
                 // Returns as soon as levelNum levels qualify. Example: starNum 3 and levelNum 2
                 // give true at the second level with three or more stars.
