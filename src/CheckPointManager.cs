@@ -60,7 +60,7 @@ public class CheckPointManager : MonoBehaviour
         this.deathInfo = new EffectManager[deathInfoPrefab.Length];
         for (int i = 0; i < this.deathInfoPrefab.Length; i++)
         {
-            this.deathInfo[i] = (GameObject.Instantiate(this.deathInfoPrefab[i]) as EffectManager);
+            this.deathInfo[i] = GameObject.Instantiate(this.deathInfoPrefab[i]);
         }
         // Screen centre at depth 1, turned into world space each frame.
         this.infoPosition = new Vector3(Screen.width * 0.5f, Screen.height * 0.5f, 1);

@@ -22,7 +22,7 @@ public class Goal : MonoBehaviour
 
 	void Start ()
 	{
-			timeToGoal=(EffectManager)Instantiate (goalprefabs.timeToGoalPrefab);
+			timeToGoal=Instantiate (goalprefabs.timeToGoalPrefab);
 			timeToGoalPosition = new Vector3 (Screen.width * 0.5f, Screen.height * 0.5f, 100);
 			networkPlayerSync = GameObject.Find ("NetworkPlayerSync").GetComponent<NetworkPlayerSync>();
 			levelOverPlayerParticel=GameObject.FindWithTag ("Player").transform.Find ("LevelOverplayerParticel").gameObject;
@@ -71,13 +71,13 @@ public class Goal : MonoBehaviour
 			// so 0 reaches the exception.
 			int stars= levelInformation.getStarsForTime(timepassed);
 			if(stars==1){
-					goalMessage=(EffectManager)Instantiate(goalprefabs.goal1StarPrefab);
+					goalMessage=Instantiate(goalprefabs.goal1StarPrefab);
 					goalprefabs.goal1Star.SetActive(true);
 			} else if(stars==2){
-				 goalMessage=(EffectManager)Instantiate(goalprefabs.goal2StarPrefab);
+				 goalMessage=Instantiate(goalprefabs.goal2StarPrefab);
 				 goalprefabs.goal2Star.SetActive(true);
 			} else if(stars==3){
-				 goalMessage=(EffectManager)Instantiate(goalprefabs.goal3StarPrefab);
+				 goalMessage=Instantiate(goalprefabs.goal3StarPrefab);
 				 goalprefabs.goal3Star.SetActive(true);
 			} else {
 				throw new UnityException("Invalid number of stars returned!");

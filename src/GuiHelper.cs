@@ -11,7 +11,7 @@ public class GuiHelper
 	{
 		// Works in whole hundredths so rounding never shows ".100" or "60" seconds; without
 		// hundredths the fraction is cut off.
-		double value = withHundredths ? System.Math.Round ((double)seconds * 100.0) : System.Math.Truncate ((double)seconds) * 100.0;
+		double value = withHundredths ? System.Math.Round (seconds * 100.0) : System.Math.Truncate (seconds) * 100.0;
 		bool negative = value < 0;
 		value = System.Math.Min (System.Math.Abs (value), 1e15);
 		long totalHundredths = (long)value;

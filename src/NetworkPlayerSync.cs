@@ -244,7 +244,7 @@ public class NetworkPlayerSync : Photon.MonoBehaviour {
 
 	private GameObject createNewPlayerArrow()
 	{
-		GameObject newArrow = (GameObject) Instantiate(arrowPrefab);
+		GameObject newArrow = Instantiate(arrowPrefab);
 		newArrow.transform.SetParent(arrowCanvas.transform);
 		
 		return newArrow;
@@ -256,7 +256,7 @@ public class NetworkPlayerSync : Photon.MonoBehaviour {
 	/// </summary>
 	private GameObject createNewRemotePlayer()
 	{
-		GameObject newPlayer = (GameObject) Instantiate(player);
+		GameObject newPlayer = Instantiate(player);
 		Destroy(newPlayer.GetComponent<BotControlScript>());
 		Destroy(newPlayer.GetComponent<CircleCollider2D>());
 		Destroy(newPlayer.GetComponent<BoxCollider2D>());

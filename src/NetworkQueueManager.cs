@@ -170,12 +170,12 @@ public class NetworkQueueManager : Photon.MonoBehaviour {
     
     double getNetworkTime()
     {
-        double networkTime = (double) PhotonNetwork.time;
+        double networkTime = PhotonNetwork.time;
 
         // Spins on the main thread until Photon reports a nonzero network time.
         while( networkTime == 0 )
         {
-            networkTime = (double) PhotonNetwork.time;
+            networkTime = PhotonNetwork.time;
         }
 
         return networkTime;

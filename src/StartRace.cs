@@ -35,9 +35,9 @@ public class StartRace : MonoBehaviour
 				// it shows 5 and the race starts once that reaches 0, about 2 seconds before
 				// startTime.
 				startTime += 6.0f;
-				countdownNumEven = (EffectManager)Instantiate (countdownNumPrefab);
-				countdownNumOdd = (EffectManager)Instantiate (countdownNumPrefab);
-				countdownGo = (EffectManager)Instantiate (countdownGoPrefab);
+				countdownNumEven = Instantiate (countdownNumPrefab);
+				countdownNumOdd = Instantiate (countdownNumPrefab);
+				countdownGo = Instantiate (countdownGoPrefab);
 				countdownPosition = new Vector3 (Screen.width * 0.5f, Screen.height * 0.5f, 1);
 				updateTimLeft (); 	
 				// Matching the current number here means that first number is not animated; the

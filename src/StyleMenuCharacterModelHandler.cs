@@ -66,7 +66,7 @@ public class StyleMenuCharacterModelHandler : MonoBehaviour {
 			Debug.LogError("Could not find messageViewer!");
 		}
 
-		GameObject cmPrefab = (GameObject) Instantiate(styleManager.characterModelPrefab[index]);
+		GameObject cmPrefab = Instantiate(styleManager.characterModelPrefab[index]);
 		characterModelInfo = cmPrefab.GetComponent<StyleMenuCharacterModelInfo>();
 		if(characterModelInfo == null)
 		{

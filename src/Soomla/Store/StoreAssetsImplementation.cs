@@ -47,19 +47,19 @@ public class StoreAssetsImplementation : IStoreAssets {
 		{
 			MarketItem mi = new MarketItem(levelpacks[i].getShopId(), 0);
 			PurchaseWithMarket pwm = new PurchaseWithMarket(mi);
-			GOODS[counter] = new LifetimeVG ("name", "description", "_"+levelpacks[i].getShopId(), (PurchaseType) pwm);
+			GOODS[counter] = new LifetimeVG ("name", "description", "_"+levelpacks[i].getShopId(), pwm);
 			counter++;
 		}
 		for(int i=0; i<singleUseGoodList.Length; i++)
 		{
 			PurchaseWithMarket pwm = new PurchaseWithMarket(singleUseGoodList[i], 0);
-			GOODS[counter] = new SingleUseVG ("name", "description", "_"+singleUseGoodList[i], (PurchaseType) pwm);
+			GOODS[counter] = new SingleUseVG ("name", "description", "_"+singleUseGoodList[i], pwm);
 			counter++;
 		}
 		for(int i=0; i<lifetimeGoodList.Length; i++)
 		{
 			PurchaseWithMarket pwm = new PurchaseWithMarket(lifetimeGoodList[i], 0);
-			GOODS[counter] = new LifetimeVG ("name", "description", "_"+lifetimeGoodList[i], (PurchaseType) pwm);
+			GOODS[counter] = new LifetimeVG ("name", "description", "_"+lifetimeGoodList[i], pwm);
 			counter++;
 		}
 
