@@ -319,16 +319,15 @@ public class BotHandler : MonoBehaviour
         // Without level info, level is empty and version is 1.0. Both still enter the signature.
         string level = (li != null) ? li.getPermaLevelId().ToString() : string.Empty;
         string version = (li != null) ? li.getVersion().ToString() : "1.0";
-        string playerName = raceIdentifier;
         string deviceId = SystemInfo.deviceUniqueIdentifier;
         form.AddField("level", level);
         form.AddField("version", version);
         // The room name is sent as raceidentifier.
-        form.AddField("raceidentifier", playerName);
+        form.AddField("raceidentifier", raceIdentifier);
         form.AddField("deviceid", deviceId);
         // The hashed string joins the fields in this fixed order, then the secret and nonce. Any
         // change to the order changes the sign value.
-        form.AddField("sign", Hash.sha512(level + version + playerName + deviceId + NetworkConfig.CLIENT_SECRET + nonce));
+        form.AddField("sign", Hash.sha512(level + version + raceIdentifier + deviceId + NetworkConfig.CLIENT_SECRET + nonce));
         return form;
     }
 }

@@ -61,7 +61,7 @@ public class DailyChallenegeHandler : Photon.MonoBehaviour
         }
         else
         {
-            timeChallengeLeft.text = "" + GuiHelper.toNiceTimeString(timeLeft, false);
+            timeChallengeLeft.text = GuiHelper.toNiceTimeString(timeLeft, false);
         }
     }
 
@@ -71,10 +71,7 @@ public class DailyChallenegeHandler : Photon.MonoBehaviour
     int getTimeStamp()
     {
         System.DateTime then = new System.DateTime(1970, 1, 1, 0, 0, 0, System.DateTimeKind.Utc);
-        double difference = (System.DateTime.UtcNow - then).TotalSeconds;
-        int timestamp = (int)difference;
-
-        return timestamp;
+        return (int)(System.DateTime.UtcNow - then).TotalSeconds;
     }
 
     public void showDailyChallengeScreen()

@@ -111,7 +111,7 @@ public class DailyChallengeLevelTimeHandler : MonoBehaviour
 		form.AddField("deviceid", deviceId);
 		// Field order in the hash must match what the server concatenates: level, time, multi,
 		// name, device id, secret, nonce.
-		form.AddField("sign", Hash.sha512(""+level + timeRaceString + multiplayerString + playerName + deviceId + NetworkConfig.CLIENT_SECRET + nonce));
+		form.AddField("sign", Hash.sha512(level + timeRaceString + multiplayerString + playerName + deviceId + NetworkConfig.CLIENT_SECRET + nonce));
 		
 		return form;
 	}

@@ -39,12 +39,11 @@ public class NetworkPlayerSyncHandler
         distanceLabel = this.arrow.transform.Find("distance").gameObject;
         distanceLabel.GetComponent<UnityEngine.UI.Text>().color = color;
 
-        Transform _nameLabel = remotePlayer.transform.FindChild("NameLabel");
+        nameLabel = remotePlayer.transform.FindChild("NameLabel");
         // Zero world rotation keeps the name readable whatever way the racer faces.
-        _nameLabel.rotation = Quaternion.Euler(Vector3.zero);
-        nameLabel = _nameLabel;
+        nameLabel.rotation = Quaternion.Euler(Vector3.zero);
 
-        TextMesh textMesh = _nameLabel.GetComponent<TextMesh>();
+        TextMesh textMesh = nameLabel.GetComponent<TextMesh>();
 
         textMesh.text = playerName;
         textMesh.color = color;
@@ -154,10 +153,9 @@ public class NetworkPlayerSyncHandler
             arrow.SetActive(true);
             var arrowTransform = arrow.transform;
             arrowTransform.position = p;
-            var c = new Vector2(Screen.width*.5f, Screen.height*.5f);
 
-            float dx = p.x - c.x;
-            float dy = p.y - c.y;
+            float dx = p.x - screenCenter.x;
+            float dy = p.y - screenCenter.y;
 
             // Converts radians to degrees and subtracts 90. A point straight above the centre
             // (atan2 = 90) gives rotation 0.
@@ -186,9 +184,7 @@ public class NetworkPlayerSyncHandler
     {
         float rotationAngle = remotePlayer.transform.rotation.eulerAngles.y;
         // Only y angles strictly between 0 and 180 count as right. An angle of 0 counts as left.
-        bool isFacingRight = rotationAngle > 0 && rotationAngle < 180;
-
-        return isFacingRight;
+        return rotationAngle > 0 && rotationAngle < 180;
     }
 
     private void Flip()

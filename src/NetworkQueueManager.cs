@@ -69,8 +69,7 @@ public class NetworkQueueManager : Photon.MonoBehaviour {
 
     public bool isGameFull()
     {
-        int playerCount = calcPlayerCount();
-        return playerCount >= playersToStart;
+        return calcPlayerCount() >= playersToStart;
     }
 
     public float getGameCreationTime()
@@ -191,9 +190,7 @@ public class NetworkQueueManager : Photon.MonoBehaviour {
         // 3.5 s after the current local time.
         double diff = networkTime - networkTarget;
         
-        float localTime = Time.realtimeSinceStartup - (float) diff;
-        
-        return localTime;
+        return Time.realtimeSinceStartup - (float) diff;
     }
     
     // Check if old props are different from new ones

@@ -6,7 +6,7 @@ public class QueueAgain:MonoBehaviour{
 	
 		void Start(){
 			this.button.gameObject.SetActive(false);
-			this.sceneChanger=FindObjectOfType<SceneChanger>();;
+			this.sceneChanger=FindObjectOfType<SceneChanger>();
 		}
 	
 		public void OnClick(){

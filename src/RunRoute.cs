@@ -83,7 +83,6 @@ public class RunRoute
         Vector3 position = new Vector3(tokenizer.nextAsFloat(), tokenizer.nextAsFloat(), tokenizer.nextAsFloat());
         Vector2 velocity = new Vector2(tokenizer.nextAsFloat(), tokenizer.nextAsFloat());
         float time = tokenizer.nextAsFloat();
-        Waypoint wp = new Waypoint(position, velocity, time);
-        return wp;
+        return new Waypoint(position, velocity, time);
     }
 }

@@ -93,12 +93,10 @@ public class Timer : MonoBehaviour
 			
 		public float getTimePassed(){
 				float now = multiplayer ? Time.realtimeSinceStartup : Time.time;
-				float timeNeeded = 0.0f;
 				if(startedTime==NOT_STARTED){
 						return 0;
 				}
-				timeNeeded = now - startedTime;
-				return timeNeeded;
+				return now - startedTime;
 		}
 
 		public void setTimePassed(float t){
