@@ -51,8 +51,8 @@ public class BuyLevelPackHandler : MonoBehaviour {
 
 	IEnumerator updatePrice() { 
 		for (;;) {	
-			foreach (Pair<string, UnityEngine.UI.Text> execution in updatePriceStuff) {
-				execution.Second.text = ShopHandler.getPrice(execution.First);
+			foreach (Pair<string, UnityEngine.UI.Text> entry in updatePriceStuff) {
+				entry.Second.text = ShopHandler.getPrice(entry.First);
 			}
 			yield return new WaitForSeconds(UPDATE_DELAY);
 		}
@@ -61,18 +61,18 @@ public class BuyLevelPackHandler : MonoBehaviour {
 	IEnumerator updateBoughtStuff() {
 		while (boughtUpdateStuff.Count > 0) {		
 			ArrayList toDelete = new ArrayList();
-			foreach (Pair<string, GameObject> execution in boughtUpdateStuff) {
-				if (ShopHandler.getNum(execution.First) > 0) {
-					execution.Second.SetActive(true);
-					toDelete.Add(execution);
+			foreach (Pair<string, GameObject> entry in boughtUpdateStuff) {
+				if (ShopHandler.getNum(entry.First) > 0) {
+					entry.Second.SetActive(true);
+					toDelete.Add(entry);
 				} else {
 					if (ShopHandler.getNum("level_pack_all") > 0) {
-						ShopHandler.give(execution.First, 1);
+						ShopHandler.give(entry.First, 1);
 					}
 				}
 			}
-			foreach (Pair<string, GameObject> execution in toDelete) {
-				boughtUpdateStuff.Remove(execution);
+			foreach (Pair<string, GameObject> entry in toDelete) {
+				boughtUpdateStuff.Remove(entry);
 			}
 			
 			yield return new WaitForSeconds(UPDATE_DELAY);

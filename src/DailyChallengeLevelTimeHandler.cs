@@ -56,11 +56,11 @@ public class DailyChallengeLevelTimeHandler : MonoBehaviour
 
 				Pair<LevelInformation, Pair<float,bool>> entry = ((Pair<LevelInformation, Pair<float,bool>>)levelTimeEntries[0]);
 
-                LevelInformation i = entry.First;
+                LevelInformation li = entry.First;
 				float time = entry.Second.First;
 				bool multiplayer = entry.Second.Second;
 				
-				WWWForm data = generateSignedUploadTimeData(i, time, multiplayer);
+				WWWForm data = generateSignedUploadTimeData(li, time, multiplayer);
 			
 				WWW w = new WWW("https://game-server.example/racerunner/script_game/uploadLevelTimes.php", data);
 				yield return w;

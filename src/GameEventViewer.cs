@@ -96,12 +96,12 @@ public class GameEventViewer : MonoBehaviour
 
         if (trigger)
         {
-            EffectManager[] myr = rocketLauncherContainer.GetComponentsInChildren<EffectManager>();
-            foreach (EffectManager ers in myr)
+            EffectManager[] rocketLaunchers = rocketLauncherContainer.GetComponentsInChildren<EffectManager>();
+            foreach (EffectManager rocketLauncher in rocketLaunchers)
             {
-                if (!ers.Playing)
+                if (!rocketLauncher.Playing)
                 {
-                    ers.PlayAnimation(0);
+                    rocketLauncher.PlayAnimation(0);
                 }
             }
         }
@@ -150,12 +150,12 @@ public class GameEventViewer : MonoBehaviour
             // Long styles restart each finished launcher every frame until the pop-up is closed.
             if (longFireworks)
             {
-                EffectManager[] myr = rocketLauncherContainer.GetComponentsInChildren<EffectManager>();
-                foreach (EffectManager ers in myr)
+                EffectManager[] rocketLaunchers = rocketLauncherContainer.GetComponentsInChildren<EffectManager>();
+                foreach (EffectManager rocketLauncher in rocketLaunchers)
                 {
-                    if (!ers.Playing)
+                    if (!rocketLauncher.Playing)
                     {
-                        ers.PlayAnimation(0);
+                        rocketLauncher.PlayAnimation(0);
                     }
                 }
             }

@@ -32,8 +32,8 @@ public class LevelHandler : Photon.MonoBehaviour {
 		}
 	}
 
-	public void updateFromDailyChallengeHandler(LevelInformation i) {
-		levelinformation = i;
+	public void updateFromDailyChallengeHandler(LevelInformation currentChallenge) {
+		levelinformation = currentChallenge;
 		init();
 	}
 
@@ -113,9 +113,9 @@ public class LevelHandler : Photon.MonoBehaviour {
 			if (lp == null) {
 				return null;
 			}
-			LevelInformation[] levelInformation = lp.getLevelInformations();
-			if (index < levelInformation.Length) {
-				levelinformation = levelInformation[index];
+			LevelInformation[] levelInformations = lp.getLevelInformations();
+			if (index < levelInformations.Length) {
+				levelinformation = levelInformations[index];
 			}
 		}
 		return levelinformation;

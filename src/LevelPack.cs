@@ -21,11 +21,11 @@ public class LevelPack{
 				if(shopImageCache==null){
 						// The texture is loaded once from Resources under "LevelPack/" plus the
 						// shop id and then cached.
-						var text=(Texture2D)UnityEngine.Resources.Load("LevelPack/"+shopId);
-						if(text==null){
+						var texture=(Texture2D)UnityEngine.Resources.Load("LevelPack/"+shopId);
+						if(texture==null){
 								Debug.LogError("Did not find an image for: LevelPack/"+shopId);
 						}
-						shopImageCache=Sprite.Create(text,new Rect(0,0,text.width,text.height),new Vector2(0.5f,0.5f));
+						shopImageCache=Sprite.Create(texture,new Rect(0,0,texture.width,texture.height),new Vector2(0.5f,0.5f));
 				}
 				return shopImageCache;
 		}

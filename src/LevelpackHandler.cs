@@ -33,9 +33,9 @@ public class LevelpackHandler : MonoBehaviour {
 
 	public LevelPack getThisLevelPack() {
 		if (levelPack == null) {
-			LevelPack[] levelInformation = LevelManager.getInstance().getLevelPacks();
-			if (index < levelInformation.Length) {
-				levelPack = levelInformation[index];
+			LevelPack[] levelPacks = LevelManager.getInstance().getLevelPacks();
+			if (index < levelPacks.Length) {
+				levelPack = levelPacks[index];
 			}
 		}
 		return levelPack;

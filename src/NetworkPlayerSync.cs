@@ -108,8 +108,8 @@ public class NetworkPlayerSync : Photon.MonoBehaviour {
 			}
 
 			// Update positions
-			ArrayList x = new ArrayList(positionSyncHandlers.Values);
-			foreach (NetworkPlayerSyncHandler n in x)
+			ArrayList syncHandlers = new ArrayList(positionSyncHandlers.Values);
+			foreach (NetworkPlayerSyncHandler n in syncHandlers)
 			{
 				n.OnUpdate(Time.deltaTime);
 			}
@@ -405,16 +405,16 @@ public class NetworkPlayerSync : Photon.MonoBehaviour {
 		{
 			return;
 		}
-		int num = 1;
+		int place = 1;
 		foreach(int entryID in knownFinishedPlayers.Keys) {
 			Pair<string, float> entry = (Pair<string, float>) knownFinishedPlayers[entryID];
 			if (entry.Second < runRoute.finishTime)
 			{
-				num++;
+				place++;
 			}
 		}
 		
-		DailyManager.checkForOnlineDaily(num, playerCount);
+		DailyManager.checkForOnlineDaily(place, playerCount);
 
 	}
 
@@ -432,7 +432,7 @@ public class NetworkPlayerSync : Photon.MonoBehaviour {
 		{
 			return;
 		}
-		ArrayList arr = new ArrayList();
+		ArrayList shownIDs = new ArrayList();
 		Transform[] scoreRows = UnityTools.Find(scoreBoard.transform, "scoreRow");
 		for(int i = 0; i < scoreRows.Length; i++)
 		{
@@ -444,7 +444,7 @@ public class NetworkPlayerSync : Photon.MonoBehaviour {
 			float nextScore = float.MaxValue;
 			Pair<string, float> nextEntry;
 			foreach(int entryID in knownFinishedPlayers.Keys) {
-				if (arr.Contains(entryID))
+				if (shownIDs.Contains(entryID))
 				{
 					continue;
 				}
@@ -471,7 +471,7 @@ public class NetworkPlayerSync : Photon.MonoBehaviour {
 					// showed our entry keeps the colour after a re-sort.
 					placeText.color = timeText.color = playerNameText.color = myScoreColor;
 				}
-				arr.Add(nextID);
+				shownIDs.Add(nextID);
 				scoreRows[i].gameObject.SetActive(true);
 			}
 		}

@@ -139,8 +139,8 @@ public class NetworkPlayerSyncHandler
     private void updateplayerArrow()
     {   
         var screenCenter = new Vector2(Screen.width * 0.5f, Screen.height * 0.5f);
-        var vandi = (Vector2)Camera.main.WorldToScreenPoint(remotePlayer.transform.position);
-        var p = Geometric.intersectionRectangle(screenCenter, vandi, new Vector2(0,0), Screen.width, Screen.height);
+        var playerScreenPosition = (Vector2)Camera.main.WorldToScreenPoint(remotePlayer.transform.position);
+        var p = Geometric.intersectionRectangle(screenCenter, playerScreenPosition, new Vector2(0,0), Screen.width, Screen.height);
 
         // When intersectionRectangle returns VECTOR2_NULL, the arrow is hidden.
         if (p == Geometric.VECTOR2_NULL)
@@ -166,7 +166,7 @@ public class NetworkPlayerSyncHandler
             distanceLabel.transform.localEulerAngles = new Vector3(0,0,(float) -angle);
 
             // Screen-pixel distance divided by 100 and truncated. For example, 450 px shows "4".
-            distanceLabel.GetComponent<UnityEngine.UI.Text>().text = ""+(int) (Vector2.Distance(screenCenter,vandi)/100);
+            distanceLabel.GetComponent<UnityEngine.UI.Text>().text = ""+(int) (Vector2.Distance(screenCenter,playerScreenPosition)/100);
         }
     }
 
@@ -190,10 +190,10 @@ public class NetworkPlayerSyncHandler
     private void Flip()
     {
         // Multiply the player's y rotation by -1
-        Vector3 theScale = remotePlayer.transform.rotation.eulerAngles;
+        Vector3 eulerAngles = remotePlayer.transform.rotation.eulerAngles;
         // Negating y turns 90 into -90 (read back as 270), so isFacingRight changes.
-        theScale.y *= -1;
-        remotePlayer.transform.rotation = Quaternion.Euler(theScale);
+        eulerAngles.y *= -1;
+        remotePlayer.transform.rotation = Quaternion.Euler(eulerAngles);
 
         // TrailRenderer muss manuell gespiegelt werden, weil sonst Dash spuren falsch nachgezogen werden koennen.
         // Ursache dafuer weiss niemand

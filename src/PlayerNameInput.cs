@@ -8,9 +8,9 @@ public class PlayerNameInput : MonoBehaviour {
 	private const string PLAYER_NAME_KEY = "PLAYER_NAME_KEY";
 
 	void Start () {
-		string playedName = PlayerPrefs.GetString(PLAYER_NAME_KEY, string.Empty);
-		inputField.text = playedName;
-		PhotonNetwork.playerName = playedName;
+		string playerName = PlayerPrefs.GetString(PLAYER_NAME_KEY, string.Empty);
+		inputField.text = playerName;
+		PhotonNetwork.playerName = playerName;
 	}
 
 

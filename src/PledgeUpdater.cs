@@ -15,8 +15,8 @@ public class PledgeUpdater : MonoBehaviour {
 		yield return download;	
 		
 		if (string.IsNullOrEmpty(download.error)) {
-			int buyer = int.Parse(download.text);
-			ShopHandler.set("STORAGE_PLEDGE", buyer);
+			int pledge = int.Parse(download.text);
+			ShopHandler.set("STORAGE_PLEDGE", pledge);
 		} else {
 			Debug.Log("updatePledge: Error downloading: " + download.error );
 		}		

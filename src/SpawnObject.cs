@@ -31,7 +31,7 @@ public class SpawnObject : MonoBehaviour
 				}
 				lastSpawn=now;
 				// default(Quaternion) is (0,0,0,0), not Quaternion.identity.
-				var b=(GameObject)Instantiate (spawnObject, transform.position, default (Quaternion));
-				b.transform.localScale=new Vector3(scale,scale,1);
+				var spawned=(GameObject)Instantiate (spawnObject, transform.position, default (Quaternion));
+				spawned.transform.localScale=new Vector3(scale,scale,1);
 		}
 }

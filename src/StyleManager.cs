@@ -65,14 +65,14 @@ public class StyleManager : MonoBehaviour {
 
     public void applyStyle()
     {
-        StyleSingleton sS = StyleSingleton.getInstance();
+        StyleSingleton styleSingleton = StyleSingleton.getInstance();
 
         applyStyle(
-            sS.getCharacterRealColor(), 
-            sS.getColorRealColor(), 
-            sS.getTrail(), 
-            sS.getParticel(), 
-            sS.getCharacterModelId() );
+            styleSingleton.getCharacterRealColor(), 
+            styleSingleton.getColorRealColor(), 
+            styleSingleton.getTrail(), 
+            styleSingleton.getParticel(), 
+            styleSingleton.getCharacterModelId() );
     }
 
     public void applyStyle(Color characterColor, Color color, StyleSingleton.Trail trail, StyleSingleton.Particel particel, int characterId)
